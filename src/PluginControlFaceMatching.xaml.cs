@@ -1,6 +1,7 @@
 using ASM970.control.GUI.FMPanel.FaceMatching;
 using ASM970.control.GUI.FMPanel.FaceMatching.Pages;
 using ASM970.control.GUI.FMPanel.FaceMatching.Server;
+using ParameterInfo = ASM970.control.GUI.FMPanel.FaceMatching.Server.ParameterInfo;
 using ASM970.control.GUI.FMPanel.FaceMatching.UserControls;
 using ASM970.control.GUI.FMPanel.FaceMatching.Utilitys;
 using ASM970.control.GUI.FMPanel.Genetec.Sdk.Entities;
@@ -27,9 +28,7 @@ using System.Windows.Media.Imaging;
 using VideoOS.Platform;
 using VideoOS.Platform.Client;
 using VideoOS.Platform.Data;
-using VideoOS.Platform.Messaging;
 using Milestone.Plugins.FaceMatching.PluginBase.Properties;
-using VideoOS.Platform.Login;
 
 namespace Milestone.Plugins.FaceMatching.PluginBase{
 	public partial class PluginControlFaceMatching : ViewItemWpfUserControl{
@@ -472,7 +471,7 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 							camera.LogicalId = serverCam.ID;
 							camera.ServerEquipmentId = srv.LogicalId;
 							camera.RecorderEquipmentId = serverCam.ServerID;
-							CameraItem cameraItem = cameraItemList.Find(x => (x.IPAddress == ipaddr));
+							CameraItem cameraItem = cameraItemList.Find(x => (x.IPAddress == serverCam.IPAddress));
 							camera.Item = cameraItem.item;
 							// カメラ情報を追加
 							bool faceIFlagAdded = false;
