@@ -64,7 +64,6 @@ namespace Milestone.Plugins.FaceMatching.PluginBase.Class{
 		private void Receive(TcpClient client){
 			try{
 				using (client){
-					client.ReceiveTimeout = 10000;
 					var sender = ((IPEndPoint) client.Client.RemoteEndPoint).Address.ToString();
 					string text;
 					using (var reader = new StreamReader(client.GetStream(), Encoding.UTF8)){
