@@ -16,6 +16,13 @@ namespace Milestone.Plugins.FaceMatching.PluginBase.Class{
 			var stream = new MemoryStream();
 			bitmap.Save(stream, ImageFormat.Jpeg);
 			stream.Position = 0;
+			return LoadFrozenBitmapImage(stream);
+		}
+
+		/// <summary>
+		/// A frozen BitmapImage of the encoded image in the stream.
+		/// </summary>
+		internal static BitmapImage LoadFrozenBitmapImage(Stream stream){
 			var image = new BitmapImage();
 			image.BeginInit();
 			image.CacheOption = BitmapCacheOption.OnLoad;

@@ -1,3 +1,4 @@
+using Milestone.Plugins.FaceMatching.PluginBase.Class;
 using System;
 using System.ComponentModel;
 using System.Globalization;
@@ -65,13 +66,7 @@ namespace Milestone.Plugins.FaceMatching.PluginBase.ViewModel{
 			if (data == null){
 				return;
 			}
-			var image = new BitmapImage();
-			image.BeginInit();
-			image.CacheOption = BitmapCacheOption.OnLoad;
-			image.StreamSource = new MemoryStream(data.Bytes);
-			image.EndInit();
-			image.Freeze();
-			Frame = image;
+			Frame = ImageAssistant.LoadFrozenBitmapImage(new MemoryStream(data.Bytes));
 			_frameDateTime = data.DateTime;
 			OnPropertyChanged(nameof(Frame));
 			OnPropertyChanged(nameof(FrameTime));
