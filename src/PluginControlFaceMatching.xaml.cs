@@ -104,9 +104,13 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 		public static PluginControlFaceMatching Instance => _Instance;
 
 		/// <summary>
-		/// Each call replaces the shared instance and runs the full setup again.
+		/// Each call replaces the shared instance and runs the full setup again. The replaced
+		/// instance stops receiving thumbnails.
 		/// </summary>
 		public static void CreateInstance(){
+			if (_Instance != null){
+				FaceThumbThreadManager.Instance.GetFaceThumbCompleted -= _Instance.FaceThumbThreadManager_GetFaceThumbCompleted;
+			}
 			_Instance = new PluginControlFaceMatching();
 		}
 
@@ -114,6 +118,7 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 
 		private static PluginControlFaceMatching _Instance;
 		private Dictionary<int, string> _dicAreaList = new Dictionary<int, string>();
+		private string _dicAreaListServer;
 		private List<CameraItem> cameraItemList = new List<CameraItem>();
 		private List<UserInfoItem> userInfoItemList = new List<UserInfoItem>();
 		private List<Camera> servercameras = new List<Camera>();
@@ -893,8 +898,8 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 			string svName = string.Empty;
 			int svidno = 0;
 			if (Int32.TryParse(alm.AlarmData.server_id, out svidno)){
-				// GetFaceServer returns null for an id out of range.
-				svName = GetFaceServer(svidno).Name;
+				// GetFaceServer returns null for an id out of range, and the name stays empty.
+				svName = GetFaceServer(svidno)?.Name ?? string.Empty;
 			}
 
 
@@ -1042,10 +1047,11 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 			
 			
 
-			// The area cache is rebuilt only when it is empty or lacks the id. On a miss the whole
-			// cache is cleared and fetched again from the server.
-			if (_dicAreaList.Count <= 0 || !_dicAreaList.ContainsKey(areaId)){
+			// The area cache holds one server's areas. It is rebuilt when it is empty, lacks the id
+			// or belongs to another server: the whole cache is cleared and fetched again.
+			if (_dicAreaList.Count <= 0 || !_dicAreaList.ContainsKey(areaId) || _dicAreaListServer != svIpAddr + ":" + svPort){
 				_dicAreaList.Clear();
+				_dicAreaListServer = svIpAddr + ":" + svPort;
 
 				JsonUtil util = new JsonUtil();
 				string url = CommonUtil.GetInterfaceUrl(ParameterInfo.KEY2_GET_AREA_INFO, svIpAddr, svPort);
@@ -1099,16 +1105,19 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 			// Thumbnails are ignored once the pop-up has closed or has left face-matching mode.
 			if (_alarmDialog != null && _alarmDialog.Mode == NotificationWindow.NotificationMode.FaceMatching)
 			{
-				// Both images are copied into new bitmaps before conversion. A null image makes
-				// the Bitmap constructor throw.
-				Bitmap map = new Bitmap(regImage);
+				// Each image is copied into a new bitmap for the conversion, and the copy is
+				// disposed after it. An image whose download failed is null, and is skipped.
+				if (regResult){
+					using (Bitmap map = new Bitmap(regImage)){
+						_alarmDialog.SearchFaceImage = Milestone.Plugins.FaceMatching.PluginBase.Class.ImageAssistant.ConvertBitmapToBitmapImage(map, Milestone.Plugins.FaceMatching.PluginBase.Class.ImageAssistant.ConvertImageFormat.JPG);
+					}
+				}
 
-
-
-				_alarmDialog.SearchFaceImage = Milestone.Plugins.FaceMatching.PluginBase.Class.ImageAssistant.ConvertBitmapToBitmapImage(map, Milestone.Plugins.FaceMatching.PluginBase.Class.ImageAssistant.ConvertImageFormat.JPG);
-
-				map = new Bitmap(dctImage);
-				_alarmDialog.RegistFaceImage = Milestone.Plugins.FaceMatching.PluginBase.Class.ImageAssistant.ConvertBitmapToBitmapImage(map, Milestone.Plugins.FaceMatching.PluginBase.Class.ImageAssistant.ConvertImageFormat.JPG);
+				if (dctResult){
+					using (Bitmap map = new Bitmap(dctImage)){
+						_alarmDialog.RegistFaceImage = Milestone.Plugins.FaceMatching.PluginBase.Class.ImageAssistant.ConvertBitmapToBitmapImage(map, Milestone.Plugins.FaceMatching.PluginBase.Class.ImageAssistant.ConvertImageFormat.JPG);
+					}
+				}
 
 			}
 		}
@@ -1476,6 +1485,8 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 			string svVerBK = "";
 			string svOperationMode = "";
 			foreach (var item in serverItems){
+				// The key starts empty for each server, so a server without one is not encrypted.
+				svKeys = "";
 				foreach (var property in item.Properties){
 					switch (property.Key){
 					case "ServerName": svName = property.Value; break;
@@ -1483,13 +1494,13 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 					case "ServerPort": svPorts = property.Value; break;
 					case "ServerModel": svModels = property.Value; break;
 					case "ServerVersion": svVers = property.Value; svVerBK = property.Value; break;
-					// An empty key is skipped, and the last non-empty value seen is kept.
+					// An empty key is skipped, and the key stays empty.
 					case "encryptionKey": if (string.IsNullOrEmpty(property.Value)) { continue; } svKeys = property.Value; break;
 					case "OperationMode": svOperationMode = property.Value; break;
 					default: break;
 					}
 				}
-				// The temp values are not reset between items, so a missing property keeps the
+				// The other temp values are not reset between items, so a missing property keeps the
 				// previous server's value.
 				FaceServerInfo srvInfo = new FaceServerInfo(svName, svIpAddrs, svPorts, svModels, svVers, svKeys, svVerBK, svOperationMode);
 				DataStoreAccess.ConnectionSettings.FaceServers.Add(srvInfo);
