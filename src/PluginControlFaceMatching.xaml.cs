@@ -1049,9 +1049,10 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 
 			// The area cache holds one server's areas. It is rebuilt when it is empty, lacks the id
 			// or belongs to another server: the whole cache is cleared and fetched again.
-			if (_dicAreaList.Count <= 0 || !_dicAreaList.ContainsKey(areaId) || _dicAreaListServer != svIpAddr + ":" + svPort){
+			string server = svIpAddr + ":" + svPort;
+			if (_dicAreaList.Count <= 0 || !_dicAreaList.ContainsKey(areaId) || _dicAreaListServer != server){
 				_dicAreaList.Clear();
-				_dicAreaListServer = svIpAddr + ":" + svPort;
+				_dicAreaListServer = server;
 
 				JsonUtil util = new JsonUtil();
 				string url = CommonUtil.GetInterfaceUrl(ParameterInfo.KEY2_GET_AREA_INFO, svIpAddr, svPort);
