@@ -946,8 +946,6 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 				_alarmDialog.OutlineText = Milestone.Plugins.FaceMatching.PluginBase.Properties.Resources.ALARMTYPE_FACEALARM;
 			}
 
-			//  44項　は、移植にて対応。
-
 			_alarmDialog.matching_face_x = alarm.matching_face_x;
 			_alarmDialog.matching_face_y = alarm.matching_face_y;
 			_alarmDialog.matching_face_w = alarm.matching_face_w;
@@ -1205,15 +1203,15 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 					MatchingFaceUri    = alm.AlarmData.matchingFaceUri,      //  照合Uri
 					RegisteredFaceUri  = alm.AlarmData.registeredFaceUri,    //  登録Uri
 					ToolTipText        = tooltip,                 //  備考
-					Name               = alm.AlarmData.name,                //   61項
-					Remarks            = alm.AlarmData.remarks,             //  62項
-					Age                = alm.AlarmData.age,                 //  63項
-					Gender             = alm.AlarmData.gender,              //  64項
-					face_x             = alm.AlarmData.matching_face_x,              //  65
-					face_y             = alm.AlarmData.matching_face_y,              //  66
-					face_w             = alm.AlarmData.matching_face_w,              //  67
-					face_h             = alm.AlarmData.matching_face_h,              //  68
-					detect_status      = alm.AlarmData.detect_status,                //  76
+					Name               = alm.AlarmData.name,
+					Remarks            = alm.AlarmData.remarks,
+					Age                = alm.AlarmData.age,
+					Gender             = alm.AlarmData.gender,
+					face_x             = alm.AlarmData.matching_face_x,
+					face_y             = alm.AlarmData.matching_face_y,
+					face_w             = alm.AlarmData.matching_face_w,
+					face_h             = alm.AlarmData.matching_face_h,
+					detect_status      = alm.AlarmData.detect_status,
 				});
 
 				_alarmDialog.UpdateRemarks();
