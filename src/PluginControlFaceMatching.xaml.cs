@@ -407,14 +407,14 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 			Milestone.Plugins.FaceMatching.Common.VIInfo.FaceCameras.Clear();
 
 			int logicalId = 1;
-			foreach (var fmUnit in DataStoreAccess.ConnectionSettings.FaceServers){
+			foreach (var faceServer in DataStoreAccess.ConnectionSettings.FaceServers){
 				FMUnit srv = new FMUnit();
-				srv.IPAddr = fmUnit.IPAddr;
-				srv.Port = fmUnit.Port;
-				srv.Name = fmUnit.Name;
-				if (!string.IsNullOrEmpty(fmUnit.EncryptionKey)){
+				srv.IPAddr = faceServer.IPAddr;
+				srv.Port = faceServer.Port;
+				srv.Name = faceServer.Name;
+				if (!string.IsNullOrEmpty(faceServer.EncryptionKey)){
 					srv.EncryptionSupport = 1;
-					srv.EncryptionKey = fmUnit.EncryptionKey;
+					srv.EncryptionKey = faceServer.EncryptionKey;
 				}
 
 				// Logical ids start at 1 in FaceServers order. GetFaceServer and the unit index in
@@ -429,17 +429,17 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 				JsonUtil.SetCheckKey(srv.IPAddr);
 
 				// 各服務器のカメラ情報を取得する
-				Dictionary<Guid, int> dict = new Dictionary<Guid, int>( );
+				Dictionary<Guid, int> cameras = new Dictionary<Guid, int>( );
 				int camCount = 0;
-				CameraInfo.GetCameraInfo(srv.IPAddr, srv.Port, ref dict, ref camCount);
-				foreach (var cam in dict )
+				CameraInfo.GetCameraInfo(srv.IPAddr, srv.Port, ref cameras, ref camCount);
+				foreach (var cam in cameras )
 				{
 					srv.HierarchicalChildren.Add( cam.Key );
 
 				}
 
 				// 登録済みのカメラか否かチェックする
-				foreach (var cam in dict)
+				foreach (var cam in cameras)
 				{
 					// GUIDs whose last group cannot be read as an address are removed from the
 					// server's children. That way only cameras with a known address stay under the
@@ -459,13 +459,13 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 						continue;
 					}
 
-					bool chkFlag = false;
+					bool matched = false;
 					foreach (var serverCam in servercameras)
 					{
 						// Host names are resolved so they compare against the dotted address. A
 						// failed lookup yields "" and never matches.
-						string ipaddr = ConvertHostNameToIpAddress(serverCam.IPAddress);
-						if (ip_addr == ipaddr)
+						string serverCamIpAddr = ConvertHostNameToIpAddress(serverCam.IPAddress);
+						if (ip_addr == serverCamIpAddr)
 						{
 							// 一致あり。
 							// Guid、カメラ名、カメラIDが一致するものを返す。
@@ -479,7 +479,7 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 							CameraItem cameraItem = cameraItemList.Find(x => (x.IPAddress == serverCam.IPAddress));
 							camera.Item = cameraItem.item;
 							// カメラ情報を追加
-							bool faceIFlagAdded = false;
+							bool alreadyAdded = false;
 							// A camera GUID already in faceInitial is not added twice, and the
 							// first match wins.
 							foreach (var faceItem in faceInitial)
@@ -487,13 +487,13 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 								if (faceItem.Guid == camera.Guid)
 								{
 									// 同一GUIDが登録済みなら終了
-									faceIFlagAdded = true;
+									alreadyAdded = true;
 									break;
 								}
 							}
-							if (!faceIFlagAdded)
+							if (!alreadyAdded)
 							{
-								chkFlag = true;
+								matched = true;
 								faceInitial.Add(camera);
 
 								// 擬似GUIDを使ったため、IPアドレスと結びつける
@@ -508,7 +508,7 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 					}
 					// A camera matched by no known client camera is removed from the unit's
 					// children.
-					if (!chkFlag)
+					if (!matched)
 					{
 						foreach (var childID in srv.HierarchicalChildren.ToArray())
 						{
@@ -567,16 +567,16 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 			Milestone.Plugins.FaceMatching.SetupWindow.Class.UserManageLevels userLevel = Milestone.Plugins.FaceMatching.SetupWindow.Class.UserManageLevels.ViewOnings;
 
 			string Username = VideoOS.Platform.EnvironmentManager.Instance.LoginNetworkCredential.UserName;
-			var ni = userInfoItemList.Find(x => (x.Username == Username));
-			if (ni != null){
+			var userInfo = userInfoItemList.Find(x => (x.Username == Username));
+			if (userInfo != null){
 				ASM970.control.GUI.FMPanel.FaceMatching.Utilitys.CommonUtil.OperationUserName = Username;
 
 				// IsAdmin "1" overrides Level. An unknown Level keeps the default ViewOnings, and
 				// so does a user who is not in the list.
-				if (ni.IsAdmin.Equals("1")){
+				if (userInfo.IsAdmin.Equals("1")){
 					userLevel = Milestone.Plugins.FaceMatching.SetupWindow.Class.UserManageLevels.AdminOnly;
 				} else{
-					switch (ni.Level){
+					switch (userInfo.Level){
 					case "0":
 						userLevel = Milestone.Plugins.FaceMatching.SetupWindow.Class.UserManageLevels.AdminOnly;
 						break;
@@ -907,8 +907,8 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 			// 情報を元に顔照合アラーム通知画面を更新する
 
 			if (_alarmDialog == null){
-				System.Windows.Window owner0 = System.Windows.Window.GetWindow(this);
-				_alarmDialog = new NotificationWindow(owner0, NotificationWindow.NotificationMode.FaceMatching);
+				System.Windows.Window owner = System.Windows.Window.GetWindow(this);
+				_alarmDialog = new NotificationWindow(owner, NotificationWindow.NotificationMode.FaceMatching);
 				_alarmDialog.IsDispFaceFrameOnAlarm = false;
 				SetAlarmPopupContents(svName, srcSvVer, blIsRedundant, svIpAddr, svPort);
 				_alarmDialog.Count = 1 ;
@@ -932,7 +932,7 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 		/// Fills the pop-up from the current alarm. The layout depends on detect_status and the
 		/// pop-up size.
 		/// </summary>
-		private void SetAlarmPopupContents(string serverName, int ver, bool unreg, string svIpAddr, string svPort){
+		private void SetAlarmPopupContents(string serverName, int ver, bool isRedundant, string svIpAddr, string svPort){
 			if (_popupAlarmInfo == null){
 				return;
 			}
@@ -1070,11 +1070,11 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 				}
 				if (dataCount > 0){
 					foreach (dynamic area in results.sect_result_area){
-							int cnt = int.Parse(area.area_id, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture);
+							int id = int.Parse(area.area_id, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture);
 
 							string name = area.area_name;
 
-							_dicAreaList.Add(cnt, name);
+							_dicAreaList.Add(id, name);
 						}
 				}
 				} catch {
@@ -1329,9 +1329,9 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 			// The unit number is the 1-based position of the matching face server. It must follow
 			// the same order as the logical ids set in SetupFaceMatchingUnitsAndCameras.
 			int svIndex = 1;
-			foreach ( var server0 in DataStoreAccess.ConnectionSettings.FaceServers ){
+			foreach ( var faceServer in DataStoreAccess.ConnectionSettings.FaceServers ){
 				foreach ( var s in XmlConfig.GetAllServer()){
-					if (server0.IPAddr == s.IpAddr && server0.Port == s.Port){
+					if (faceServer.IPAddr == s.IpAddr && faceServer.Port == s.Port){
 						foreach (var u in s.FMNodeList){
 							if (u == args.ServerIPAddr){
 								r.unit = svIndex.ToString();
@@ -1476,32 +1476,32 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 
 			List<Item> serverItems = Configuration.Instance.GetItemConfigurations( FaceMathingPluginDefinition.ServerSidePluginId, null, FaceMathingPluginDefinition.ServerSettingKind);
 			string svName = "";
-			string svIpAddrs = "";
-			string svPorts = "";
-			string svModels = "";
-			string svVers = "";
-			string svKeys = "";
+			string svIpAddr = "";
+			string svPort = "";
+			string svModel = "";
+			string svVer = "";
+			string svKey = "";
 			string svVerBK = "";
 			string svOperationMode = "";
 			foreach (var item in serverItems){
 				// The key starts empty for each server, so a server without one is not encrypted.
-				svKeys = "";
+				svKey = "";
 				foreach (var property in item.Properties){
 					switch (property.Key){
 					case "ServerName": svName = property.Value; break;
-					case "ServerIPAddress": svIpAddrs = property.Value; break;
-					case "ServerPort": svPorts = property.Value; break;
-					case "ServerModel": svModels = property.Value; break;
-					case "ServerVersion": svVers = property.Value; svVerBK = property.Value; break;
+					case "ServerIPAddress": svIpAddr = property.Value; break;
+					case "ServerPort": svPort = property.Value; break;
+					case "ServerModel": svModel = property.Value; break;
+					case "ServerVersion": svVer = property.Value; svVerBK = property.Value; break;
 					// An empty key is skipped, and the key stays empty.
-					case "encryptionKey": if (string.IsNullOrEmpty(property.Value)) { continue; } svKeys = property.Value; break;
+					case "encryptionKey": if (string.IsNullOrEmpty(property.Value)) { continue; } svKey = property.Value; break;
 					case "OperationMode": svOperationMode = property.Value; break;
 					default: break;
 					}
 				}
 				// The other temp values are not reset between items, so a missing property keeps the
 				// previous server's value.
-				FaceServerInfo srvInfo = new FaceServerInfo(svName, svIpAddrs, svPorts, svModels, svVers, svKeys, svVerBK, svOperationMode);
+				FaceServerInfo srvInfo = new FaceServerInfo(svName, svIpAddr, svPort, svModel, svVer, svKey, svVerBK, svOperationMode);
 				DataStoreAccess.ConnectionSettings.FaceServers.Add(srvInfo);
 			}
 
@@ -1698,8 +1698,8 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 						}
 					}
 
-					var wk = Regex.Replace(item.Name, @".*\(", "");
-					ipAddress = Regex.Replace(wk, @"\).*", "");
+					var afterBracket = Regex.Replace(item.Name, @".*\(", "");
+					ipAddress = Regex.Replace(afterBracket, @"\).*", "");
 
 
 					Camera camera = new Camera(id, item.Name, serverID, ipAddress, port, channel,
