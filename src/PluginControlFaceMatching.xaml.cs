@@ -815,8 +815,7 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 			{
 				if (!string.IsNullOrEmpty(ipAddress))
 				{
-					IPAddress ipadr;
-					if (IPAddress.TryParse(ipAddress, out ipadr).Equals(false))
+					if (!IPAddress.TryParse(ipAddress, out _))
 					{
 						ip_addr = Dns.GetHostEntry(ipAddress).AddressList[0].ToString();
 					}
@@ -970,8 +969,7 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 
 				_alarmDialog.TopDetailText = alarm.timestamp;
 				_alarmDialog.MidDetailText = serverName;
-				string area = GetAreaName( svIpAddr, svPort);
-				_alarmDialog.BotDetailText = area;
+				_alarmDialog.BotDetailText = GetAreaName( svIpAddr, svPort);
 				_alarmDialog.CategoryText = _popupAlarmInfo.CameraData.Name;
 				_alarmDialog.CategoryColorVisibility = Visibility.Collapsed;
 				_alarmDialog.CategoryTextVisibility = Visibility.Visible;
@@ -989,12 +987,9 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 				_alarmDialog.Top2ndText = serverName;
 				_alarmDialog.Top3rdText = _popupAlarmInfo.CameraData.Name;
 				_alarmDialog.TopDetailOtherVisibility = Visibility.Visible;
-				string name =   string.IsNullOrEmpty(alarm.name) ? "" : alarm.name;
-				string age = alarm.age;
-				string gender = alarm.gender;
-				_alarmDialog.MidDetailText = Milestone.Plugins.FaceMatching.PluginBase.Properties.Resources.NOTFICATION_NAME + name;
-				_alarmDialog.Mid2ndText = age;
-				_alarmDialog.Mid3rdText = gender;
+				_alarmDialog.MidDetailText = Milestone.Plugins.FaceMatching.PluginBase.Properties.Resources.NOTFICATION_NAME + alarm.name;
+				_alarmDialog.Mid2ndText = alarm.age;
+				_alarmDialog.Mid3rdText = alarm.gender;
 				_alarmDialog.MidDetailOtherVisibility = Visibility.Visible;
 				_alarmDialog.BotDetailText = Milestone.Plugins.FaceMatching.PluginBase.Properties.Resources.NOTFICATION_REMARKS + alarm.remarks;
 				_alarmDialog.CategoryText = alarm.categoryText;
@@ -1193,16 +1188,13 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 			//  詳細データをポップアップに反映
 
 			if (_alarmDialog != null){
-				string tooltip = String.Empty;
-				tooltip += alm.AlarmData.remarks;
-
 				_alarmDialog.AddRecvAlarmDetail( new RecvAlarmItem(){
 					AlarmDttm   = alm.AlarmData.timestamp,     // アラーム日時
 					CamGUID            = alm.CameraData.Guid.ToString(),     // カメラGUID
 
 					MatchingFaceUri    = alm.AlarmData.matchingFaceUri,      //  照合Uri
 					RegisteredFaceUri  = alm.AlarmData.registeredFaceUri,    //  登録Uri
-					ToolTipText        = tooltip,                 //  備考
+					ToolTipText        = alm.AlarmData.remarks ?? String.Empty,                 //  備考
 					Name               = alm.AlarmData.name,
 					Remarks            = alm.AlarmData.remarks,
 					Age                = alm.AlarmData.age,
@@ -1240,7 +1232,6 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 				}
 
 				DateTime playTime = e.PlayTime.HasValue ? e.PlayTime.Value : DateTime.Now;
-				Item camItem = e.CamItem;
 
 				try{
 					// Playback starts that many seconds before the alarm. A missing setting keeps
@@ -1250,7 +1241,7 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 				} catch {
 				}
 
-				_Player = new WindowRecordPlayerSelectable(camId, playTime, camItem);
+				_Player = new WindowRecordPlayerSelectable(camId, playTime, e.CamItem);
 
 
 				_Player.SetCulture(_langType);
@@ -1395,8 +1386,7 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 
 			results.Add( r );
 
-			ASM970.control.GUI.FMPanel.FaceMatching.Server.RTAlarmEventArgs copyArgs = new ASM970.control.GUI.FMPanel.FaceMatching.Server.RTAlarmEventArgs(results);
-			ucFMBase.RTAlarmReceived(o, copyArgs);
+			ucFMBase.RTAlarmReceived(o, new RTAlarmEventArgs(results));
 		}
 
 		/// <summary>
@@ -1415,8 +1405,7 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 
 			results.Add(r);
 
-			ASM970.control.GUI.FMPanel.FaceMatching.Server.RTAlarmEventArgs copyArgs = new ASM970.control.GUI.FMPanel.FaceMatching.Server.RTAlarmEventArgs(results);
-			ucFMBase.RTAlarmDeleteReceived(o, copyArgs);
+			ucFMBase.RTAlarmDeleteReceived(o, new RTAlarmEventArgs(results));
 		}
 
 
