@@ -172,7 +172,7 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 
 				// サーバーを開始
 
-				Milestone.Plugins.FaceMatching.Common.BridgeX86Server.StartProcess();
+				BridgeX86Server.StartProcess();
 
 				// 設定情報の取得
 
@@ -393,8 +393,8 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 			ucFMBase.SetDayFormat(_dateFormat, _timeFormat);
 			
 
-			ASM970.control.GUI.FMPanel.FaceMatching.Utilitys.CommonUtil.DayFormatType = _dateFormat;
-			ASM970.control.GUI.FMPanel.FaceMatching.Utilitys.CommonUtil.TimeFormatType = _timeFormat;
+			CommonUtil.DayFormatType = _dateFormat;
+			CommonUtil.TimeFormatType = _timeFormat;
 		}
 
 		// 登録、検知エリアの設定関係。
@@ -404,7 +404,7 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 			// 設定から顔照合ユニットの情報を取得し、ユニット配下にカメラを配置する。
 			List<Entity> faceInitial = new List<Entity>(); // FMUnit, CamInfo,
 			//  カメラ情報を初期化
-			Milestone.Plugins.FaceMatching.Common.VIInfo.FaceCameras.Clear();
+			VIInfo.FaceCameras.Clear();
 
 			int logicalId = 1;
 			foreach (var faceServer in DataStoreAccess.ConnectionSettings.FaceServers){
@@ -497,11 +497,11 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 								faceInitial.Add(camera);
 
 								// 擬似GUIDを使ったため、IPアドレスと結びつける
-								Milestone.Plugins.FaceMatching.Common.VIInfo.FaceCamera faceCamera = new Milestone.Plugins.FaceMatching.Common.VIInfo.FaceCamera();
+								VIInfo.FaceCamera faceCamera = new VIInfo.FaceCamera();
 								faceCamera.GUID = camera.Guid;
 								faceCamera.IPAddr = ip_addr;
 
-								Milestone.Plugins.FaceMatching.Common.VIInfo.FaceCameras.Add(faceCamera);
+								VIInfo.FaceCameras.Add(faceCamera);
 							}
 
 						}
@@ -531,18 +531,18 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 
 			//  カメラ情報を初期化
 
-			Milestone.Plugins.FaceMatching.Common.VIInfo.VIServers.Clear();
-			Milestone.Plugins.FaceMatching.Common.VIInfo.VICameras.Clear();
+			VIInfo.VIServers.Clear();
+			VIInfo.VICameras.Clear();
 
 			foreach (var camera in servercameras)
 			{
-				Milestone.Plugins.FaceMatching.Common.VIInfo.VICamera vicam = new Milestone.Plugins.FaceMatching.Common.VIInfo.VICamera();
+				VIInfo.VICamera vicam = new VIInfo.VICamera();
 				vicam.ID = camera.ID;
 				vicam.ServerID = camera.ServerID;
 				vicam.IPAddr = camera.IPAddress;
 				vicam.Port = camera.Port;
 				vicam.Name = camera.Name;
-				Milestone.Plugins.FaceMatching.Common.VIInfo.VICameras.Add(vicam);
+				VIInfo.VICameras.Add(vicam);
 			}
 
 
@@ -564,36 +564,36 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 			bool FuncON_OutputChk = false;
 			bool FuncON_Area = false;
 
-			Milestone.Plugins.FaceMatching.SetupWindow.Class.UserManageLevels userLevel = Milestone.Plugins.FaceMatching.SetupWindow.Class.UserManageLevels.ViewOnings;
+			UserManageLevels userLevel = UserManageLevels.ViewOnings;
 
-			string Username = VideoOS.Platform.EnvironmentManager.Instance.LoginNetworkCredential.UserName;
+			string Username = EnvironmentManager.Instance.LoginNetworkCredential.UserName;
 			var userInfo = userInfoItemList.Find(x => (x.Username == Username));
 			if (userInfo != null){
-				ASM970.control.GUI.FMPanel.FaceMatching.Utilitys.CommonUtil.OperationUserName = Username;
+				CommonUtil.OperationUserName = Username;
 
 				// IsAdmin "1" overrides Level. An unknown Level keeps the default ViewOnings, and
 				// so does a user who is not in the list.
 				if (userInfo.IsAdmin.Equals("1")){
-					userLevel = Milestone.Plugins.FaceMatching.SetupWindow.Class.UserManageLevels.AdminOnly;
+					userLevel = UserManageLevels.AdminOnly;
 				} else{
 					switch (userInfo.Level){
 					case "0":
-						userLevel = Milestone.Plugins.FaceMatching.SetupWindow.Class.UserManageLevels.AdminOnly;
+						userLevel = UserManageLevels.AdminOnly;
 						break;
 					case "1":
-						userLevel = Milestone.Plugins.FaceMatching.SetupWindow.Class.UserManageLevels.OutputOnly;
+						userLevel = UserManageLevels.OutputOnly;
 						break;
 					case "2":
-						userLevel = Milestone.Plugins.FaceMatching.SetupWindow.Class.UserManageLevels.ViewOnings;
+						userLevel = UserManageLevels.ViewOnings;
 						break;
 					case "3":
-						userLevel = Milestone.Plugins.FaceMatching.SetupWindow.Class.UserManageLevels.AreaRegistOnly;
+						userLevel = UserManageLevels.AreaRegistOnly;
 						break;
 					case "4":
-						userLevel = Milestone.Plugins.FaceMatching.SetupWindow.Class.UserManageLevels.ViewOnly;
+						userLevel = UserManageLevels.ViewOnly;
 						break;
 					case "5":
-						userLevel = Milestone.Plugins.FaceMatching.SetupWindow.Class.UserManageLevels.Nomal;
+						userLevel = UserManageLevels.Nomal;
 						break;
 					default:
 						break;
@@ -602,35 +602,35 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 
 			}
 
-			ASM970.control.GUI.FMPanel.FaceMatching.Utilitys.CommonUtil.IsFaceAlarmPopupAllTab = Milestone.Plugins.FaceMatching.Common.ConstantManager.Instance.GetAsInt("FaceAlarmPopupAllTab");
+			CommonUtil.IsFaceAlarmPopupAllTab = ConstantManager.Instance.GetAsInt("FaceAlarmPopupAllTab");
 
 			//DataStoreユーザー権限情報から各権限を取得する
 			foreach (var userLevelInfo in DataStoreAccess.UserSettings.UserLevels)
 			{
 				switch (userLevelInfo.Function)
 				{
-					case Milestone.Plugins.FaceMatching.SetupWindow.Class.UserManageFunctions.Alarms:
+					case UserManageFunctions.Alarms:
 						FuncON_Alert = userLevelInfo.GetValue(userLevel);
 						break;
-					case Milestone.Plugins.FaceMatching.SetupWindow.Class.UserManageFunctions.FaceRegistrations:
+					case UserManageFunctions.FaceRegistrations:
 						FuncON_Register = userLevelInfo.GetValue(userLevel);
 						break;
-					case Milestone.Plugins.FaceMatching.SetupWindow.Class.UserManageFunctions.FaceSearchs:
+					case UserManageFunctions.FaceSearchs:
 						FuncON_Search = userLevelInfo.GetValue(userLevel);
 						break;
-					case Milestone.Plugins.FaceMatching.SetupWindow.Class.UserManageFunctions.FaceAlarmDeletes:
+					case UserManageFunctions.FaceAlarmDeletes:
 						FuncON_SearchDel = userLevelInfo.GetValue(userLevel);
 						break;
-					case Milestone.Plugins.FaceMatching.SetupWindow.Class.UserManageFunctions.FaceOutputSearchLists:
+					case UserManageFunctions.FaceOutputSearchLists:
 						FuncON_Output = userLevelInfo.GetValue(userLevel);
 						break;
-					case Milestone.Plugins.FaceMatching.SetupWindow.Class.UserManageFunctions.PeopleSearchs:
+					case UserManageFunctions.PeopleSearchs:
 						FuncON_KWSearch = userLevelInfo.GetValue(userLevel);
 						break;
-					case Milestone.Plugins.FaceMatching.SetupWindow.Class.UserManageFunctions.PeopleSearchOutputResults:
+					case UserManageFunctions.PeopleSearchOutputResults:
 						FuncON_OutputChk = userLevelInfo.GetValue(userLevel);
 						break;
-					case Milestone.Plugins.FaceMatching.SetupWindow.Class.UserManageFunctions.AreaRegistrations:
+					case UserManageFunctions.AreaRegistrations:
 						FuncON_Area = userLevelInfo.GetValue(userLevel);
 						break;
 				}
@@ -638,38 +638,38 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 
 			// アラート表示に関する制御
 
-			ASM970.control.GUI.FMPanel.FaceMatching.Utilitys.CommonUtil.IsEnabledAlarm = FuncON_Alert;
+			CommonUtil.IsEnabledAlarm = FuncON_Alert;
 
 
 			// 顔登録に関する制御
-			ASM970.control.GUI.FMPanel.FaceMatching.Utilitys.CommonUtil.SetFaceRegistPermission(FuncON_Register);
+			CommonUtil.SetFaceRegistPermission(FuncON_Register);
 
 
 
 			// 顔照合に関する制御
 
-			ASM970.control.GUI.FMPanel.FaceMatching.Utilitys.CommonUtil.IsEnabledAlarmSearchFaceSearch = FuncON_Search;
+			CommonUtil.IsEnabledAlarmSearchFaceSearch = FuncON_Search;
 
 
 
 			// 顔照合検索結果削除に関する制御
-			ASM970.control.GUI.FMPanel.FaceMatching.Utilitys.CommonUtil.SetFaceAlarmDelete(FuncON_SearchDel);
+			CommonUtil.SetFaceAlarmDelete(FuncON_SearchDel);
 
 
 			// 顔照合検索結果出力に関する制御
-			ASM970.control.GUI.FMPanel.FaceMatching.Utilitys.CommonUtil.SetFaceAlarmFileOutput(FuncON_Output);
+			CommonUtil.SetFaceAlarmFileOutput(FuncON_Output);
 
 
 
 			// KnowWho Serverに関する制御
-			ASM970.control.GUI.FMPanel.FaceMatching.Utilitys.CommonUtil.IsKnowWhoServerEnabled = FuncON_KWSearch;
+			CommonUtil.IsKnowWhoServerEnabled = FuncON_KWSearch;
 
 
 			// アラーム出力に関する制御
-			ASM970.control.GUI.FMPanel.FaceMatching.Utilitys.CommonUtil.IsAlarmOutputEnabled = FuncON_OutputChk;
+			CommonUtil.IsAlarmOutputEnabled = FuncON_OutputChk;
 
 			// 関心エリア登録に関する制御
-			ASM970.control.GUI.FMPanel.FaceMatching.Utilitys.CommonUtil.SetFaceAreaRegistPermission(FuncON_Area);
+			CommonUtil.SetFaceAreaRegistPermission(FuncON_Area);
 
 		} // private void SetupFaceMatchingUserAuthority()
 
@@ -683,17 +683,17 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 			ucFMBase.NotifyAlarmDetailsEvent += uc_Face_NotifyAlarmDetailsEvent;
 
 			// アラートに関する制御
-			ucFMBase.SetAlarmVisible(ASM970.control.GUI.FMPanel.FaceMatching.Utilitys.CommonUtil.IsEnabledAlarm);
+			ucFMBase.SetAlarmVisible(CommonUtil.IsEnabledAlarm);
 
 
 
 
 			// 顔照合に関する制御
-			ucFMBase.SetAlarmSearchVisible(ASM970.control.GUI.FMPanel.FaceMatching.Utilitys.CommonUtil.IsEnabledAlarmSearchFaceSearch);
+			ucFMBase.SetAlarmSearchVisible(CommonUtil.IsEnabledAlarmSearchFaceSearch);
 
 
 
-			ucFMBase.SetFaceSearchVisible( ASM970.control.GUI.FMPanel.FaceMatching.Utilitys.CommonUtil.IsEnabledAlarmSearchFaceSearch );
+			ucFMBase.SetFaceSearchVisible( CommonUtil.IsEnabledAlarmSearchFaceSearch );
 
 			ucFMBase.SetAgeGenderEnable( DataStoreAccess.GeneralSettings.StatisticalReport );
 
@@ -729,7 +729,7 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 
 			// 最新アラームを取得する場合はこちらを使用する。
 
-			if (ASM970.control.GUI.FMPanel.FaceMatching.Utilitys.CommonUtil.IsEnabledAlarm && DataStoreAccess.GeneralSettings.GetLatestAlarm){
+			if (CommonUtil.IsEnabledAlarm && DataStoreAccess.GeneralSettings.GetLatestAlarm){
 				ucFMBase.AlarmListInit();
 			}
 		}
@@ -1103,13 +1103,13 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 				// disposed after it. An image whose download failed is null, and is skipped.
 				if (regResult){
 					using (Bitmap map = new Bitmap(regImage)){
-						_alarmDialog.SearchFaceImage = Milestone.Plugins.FaceMatching.PluginBase.Class.ImageAssistant.ConvertBitmapToBitmapImage(map, Milestone.Plugins.FaceMatching.PluginBase.Class.ImageAssistant.ConvertImageFormat.JPG);
+						_alarmDialog.SearchFaceImage = ImageAssistant.ConvertBitmapToBitmapImage(map, ImageAssistant.ConvertImageFormat.JPG);
 					}
 				}
 
 				if (dctResult){
 					using (Bitmap map = new Bitmap(dctImage)){
-						_alarmDialog.RegistFaceImage = Milestone.Plugins.FaceMatching.PluginBase.Class.ImageAssistant.ConvertBitmapToBitmapImage(map, Milestone.Plugins.FaceMatching.PluginBase.Class.ImageAssistant.ConvertImageFormat.JPG);
+						_alarmDialog.RegistFaceImage = ImageAssistant.ConvertBitmapToBitmapImage(map, ImageAssistant.ConvertImageFormat.JPG);
 					}
 				}
 
@@ -1549,7 +1549,7 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 					switch (property.Key){
 					case "Alarms":
 						{
-							UserLevelInfo info = new UserLevelInfo(Milestone.Plugins.FaceMatching.SetupWindow.Class.UserManageFunctions.Alarms,
+							UserLevelInfo info = new UserLevelInfo(UserManageFunctions.Alarms,
 							                                       (values[0].Equals("0")) ? false : true,
 							                                       (values[1].Equals("0")) ? false : true,
 							                                       (values[2].Equals("0")) ? false : true,
@@ -1561,7 +1561,7 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 							break;
 					case "FaceRegistrations":
 						{
-							UserLevelInfo info = new UserLevelInfo(Milestone.Plugins.FaceMatching.SetupWindow.Class.UserManageFunctions.FaceRegistrations,
+							UserLevelInfo info = new UserLevelInfo(UserManageFunctions.FaceRegistrations,
 																   (values[0].Equals("0")) ? false : true,
 																   (values[1].Equals("0")) ? false : true,
 																   (values[2].Equals("0")) ? false : true,
@@ -1573,7 +1573,7 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 						break;
 					case "FaceSearchs":
 						{
-							UserLevelInfo info = new UserLevelInfo(Milestone.Plugins.FaceMatching.SetupWindow.Class.UserManageFunctions.FaceSearchs,
+							UserLevelInfo info = new UserLevelInfo(UserManageFunctions.FaceSearchs,
 																   (values[0].Equals("0")) ? false : true,
 																   (values[1].Equals("0")) ? false : true,
 																   (values[2].Equals("0")) ? false : true,
@@ -1585,7 +1585,7 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 						break;
 					case "FaceAlarmDeletes":
 						{
-							UserLevelInfo info = new UserLevelInfo(Milestone.Plugins.FaceMatching.SetupWindow.Class.UserManageFunctions.FaceAlarmDeletes,
+							UserLevelInfo info = new UserLevelInfo(UserManageFunctions.FaceAlarmDeletes,
 																   (values[0].Equals("0")) ? false : true,
 																   (values[1].Equals("0")) ? false : true,
 																   (values[2].Equals("0")) ? false : true,
@@ -1597,7 +1597,7 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 						break;
 					case "FaceOutputSearchLists":
 						{
-							UserLevelInfo info = new UserLevelInfo(Milestone.Plugins.FaceMatching.SetupWindow.Class.UserManageFunctions.FaceOutputSearchLists,
+							UserLevelInfo info = new UserLevelInfo(UserManageFunctions.FaceOutputSearchLists,
 																   (values[0].Equals("0")) ? false : true,
 																   (values[1].Equals("0")) ? false : true,
 																   (values[2].Equals("0")) ? false : true,
@@ -1609,7 +1609,7 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 						break;
 					case "PeopleSearchs":
 						{
-							UserLevelInfo info = new UserLevelInfo(Milestone.Plugins.FaceMatching.SetupWindow.Class.UserManageFunctions.PeopleSearchs,
+							UserLevelInfo info = new UserLevelInfo(UserManageFunctions.PeopleSearchs,
 																   (values[0].Equals("0")) ? false : true,
 																   (values[1].Equals("0")) ? false : true,
 																   (values[2].Equals("0")) ? false : true,
@@ -1621,7 +1621,7 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 						break;
 					case "PeopleSearchOutputResults":
 						{
-							UserLevelInfo info = new UserLevelInfo(Milestone.Plugins.FaceMatching.SetupWindow.Class.UserManageFunctions.PeopleSearchOutputResults,
+							UserLevelInfo info = new UserLevelInfo(UserManageFunctions.PeopleSearchOutputResults,
 																   (values[0].Equals("0")) ? false : true,
 																   (values[1].Equals("0")) ? false : true,
 																   (values[2].Equals("0")) ? false : true,
@@ -1633,7 +1633,7 @@ namespace Milestone.Plugins.FaceMatching.PluginBase{
 						break;
 					case "AreaRegistrations":
 						{
-							UserLevelInfo info = new UserLevelInfo(Milestone.Plugins.FaceMatching.SetupWindow.Class.UserManageFunctions.AreaRegistrations,
+							UserLevelInfo info = new UserLevelInfo(UserManageFunctions.AreaRegistrations,
 																   (values[0].Equals("0")) ? false : true,
 																   (values[1].Equals("0")) ? false : true,
 																   (values[2].Equals("0")) ? false : true,
